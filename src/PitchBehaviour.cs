@@ -1,0 +1,37 @@
+using UnityEngine;
+
+public class PitchBehaviour : MonoBehaviour
+{
+    /// <summary>
+    /// Found by name each time; the scene object must be called Pitch.
+    /// </summary>
+    public static PitchBehaviour Instance
+    {
+        get
+        {
+            return GameObject.Find("Pitch").GetComponent<PitchBehaviour>();
+        }
+    }
+
+    // Start is called before the first frame update
+    void Start()
+    {
+        
+    }
+
+    // Update is called once per frame
+    void Update()
+    {
+        if(GameState.Instance.CurrentPlayState == PlayStates.MENU)
+        {
+            // In the menu the pitch spins about the point (6, 0, 4) at 45 degrees per second.
+            transform.RotateAround(new Vector3(6, 0, 4), new Vector3(0, 1, 0), 45 * Time.deltaTime);
+        }
+        else
+        {
+            // Any other state resets the pitch to the origin at once, undoing the menu spin.
+            transform.eulerAngles = new Vector3(0, 0, 0);
+            transform.position = new Vector3(0, 0, 0);
+        }
+    }
+}
