@@ -1,0 +1,23 @@
+using System.Reflection;
+using Xunit;
+
+// GameState is a single shared instance, so the tests run one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+static class Fresh
+{
+    /// <summary>A new GameState in place of the shared one, as at the program's start.</summary>
+    public static GameState State()
+    {
+        typeof(GameState).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+        return GameState.Instance;
+    }
+
+    /// <summary>A new GameState with the teams that DataLoader.Load builds, on their kickoff tiles.</summary>
+    public static GameState Teams()
+    {
+        GameState state = State();
+        DataLoader.Load();
+        return state;
+    }
+}
