@@ -1,4 +1,5 @@
 using System.Reflection;
+using BuffaloPlayer;
 using Xunit;
 
 // GameState is a single shared instance, so the tests run one at a time.
@@ -19,5 +20,12 @@ static class Fresh
         GameState state = State();
         DataLoader.Load();
         return state;
+    }
+
+    /// <summary>The scene as the example builds it, over a new GameState; its first frame has run.</summary>
+    public static Scene Scene()
+    {
+        State();
+        return new Scene();
     }
 }
