@@ -143,10 +143,12 @@ public class GameController : MonoBehaviour
         if (homePosession)
         {
             GLOBALS.CurrentTeam = GLOBALS.HomeTeam;
+            GLOBALS.CurrentPlayState = PlayStates.HOMETURN;
         }
         else
         {
             GLOBALS.CurrentTeam = GLOBALS.AwayTeam;
+            GLOBALS.CurrentPlayState = PlayStates.AWAYTURN;
         }
         foreach (var Player in GLOBALS.HomeTeam.Players)
         {

@@ -514,10 +514,12 @@ public class GameState
         if (CurrentTeam == HomeTeam)
         {
             CurrentTeam = AwayTeam;
+            CurrentPlayState = PlayStates.AWAYTURN;
         }
         else
         {
             CurrentTeam = HomeTeam;
+            CurrentPlayState = PlayStates.HOMETURN;
         }
 
         CurrentPlayerIndex = 0;

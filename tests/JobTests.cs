@@ -138,9 +138,10 @@ public class JobTests
 
         Assert.Equal(1, Game.HomeGoals);
         Assert.Null(Screen("ball"));
-        Assert.StartsWith("\"Imaginary Moodrid 1\"", Screen("score"));
         Assert.Equal("\"GOOOOOAL!!\"", Screen("message"));
         Assert.Same(Game.AwayTeam, Game.CurrentTeam);
+        Assert.Equal(PlayStates.AWAYTURN, Game.CurrentPlayState);
+        Assert.Equal("\"Imaginary Moodrid 1\" outline 2, \"0 Sparta Mooscow\" outline 4", Screen("score"));
         Assert.Same(Named("Lothar"), Game.PlayerInPosession);
         Assert.Matches(@"^Franco \(1, 4\) facing \d+; Roberto \(4, 5\) facing \d+; Diego \(4, 2\) facing \d+; "
                        + @"Paolo \(10, 3\) facing \d+; Lothar \(7, 5\) facing \d+ ball; Johan \(7, 2\) facing \d+ ring$", Screen("units"));
@@ -179,7 +180,26 @@ public class JobTests
     }
 
     [Fact]
-    public void Camera_PansWithTheArrowKeys_WithinItsBounds()
+    public void EndTurn_HandsThePlayToTheOtherSide_WithItsFirstPlayerChosenAndItsNameOutlined()
+    {
+        Run("click Start", "click Move", "point 2 4", "press", "wait 1");
+        Assert.StartsWith("Move (off)", Screen("buttons"));
+
+        Run("click End");
+        Assert.Equal(PlayStates.AWAYTURN, Game.CurrentPlayState);
+        Assert.Equal("\"Imaginary Moodrid 0\" outline 2, \"0 Sparta Mooscow\" outline 4", Screen("score"));
+        Assert.StartsWith("\"Paolo\"", Screen("player"));
+        Assert.Equal("Move, Pass (off), Shoot (off), Tackle (off), Next, Prev, End, Music", Screen("buttons"));
+
+        Run("click End");
+        Assert.Equal(PlayStates.HOMETURN, Game.CurrentPlayState);
+        Assert.Equal("\"Imaginary Moodrid 0\" outline 4, \"0 Sparta Mooscow\" outline 2", Screen("score"));
+        Assert.StartsWith("\"Franco\"", Screen("player"));
+        Assert.Equal("Move, Pass (off), Shoot (off), Tackle (off), Next, Prev, End, Music", Screen("buttons"));
+    }
+
+    [Fact]
+    public void Camera_PansWithTheArrowKeys_WithinItsBounds_AndReturnsAtAChangeOfPlay()
     {
         // 101 frames with the key held, at half a tile a second.
         Run("click Start", "keys 1 0", "wait 2");
@@ -187,6 +207,10 @@ public class JobTests
 
         Run("keys -1 1", "wait 20", "keys 0 0");
         Assert.Equal("at (1, 8, 3) turned (60, 0, 0)", Screen("camera"));
+
+        // A change of play state brings it back to the game view.
+        Run("click End");
+        Assert.Equal("at (6, 8, -1) turned (60, 0, 0)", Screen("camera"));
     }
 
     [Fact]
