@@ -355,9 +355,9 @@ public class GameState
         }
         else if (CurrentPlayerState == PlayerStates.PASS)
         {
+            GameController.Instance.UI.HideSuccess();
             BeginPass(pos);
             GameController.Instance.ClearMarkers();
-            GameController.Instance.UI.HideSuccess();
         }
         else if (CurrentPlayerState == PlayerStates.SHOOT)
         {

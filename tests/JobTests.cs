@@ -115,10 +115,36 @@ public class JobTests
         Assert.Equal("", Screen("markers"));
         Assert.Null(Screen("message"));
 
-        Run("point 4 5", "press", "wait 1");
+        Run("point 4 5", "press");
+        Assert.Equal("\"Success!\"", Screen("message"));
+
+        Run("wait 1");
         Assert.Same(Named("Roberto"), Game.PlayerInPosession);
         Assert.Matches(@"Roberto \(4, 5\) facing \d+ ball", Screen("units"));
         Assert.Equal("Move (off), Pass (off), Shoot (off), Tackle (off), Next, Prev, End, Music", Screen("buttons"));
+        Assert.Equal("\"Success!\"", Screen("message"));
+
+        Run("wait 2.5");
+        Assert.Null(Screen("message"));
+    }
+
+    [Fact]
+    public void Pass_ThatIsBlockedAndFails_GivesTheBallToTheBlocker()
+    {
+        // Lothar steps into the lane, then Roberto runs clear of it, so Lothar alone covers it.
+        Run("click Start", "click End", "click Next", "click Move", "point 5 4", "press", "wait 2");
+        Run("click End", "click Next", "click Move", "point 4 7", "press", "wait 2");
+        Run("click Next", "click Pass", "point 4 7");
+        // Diego's passing 4 against Lothar's interception 4, from 50%.
+        Assert.Equal("\"success 50%\"", Screen("message"));
+
+        UnityEngine.Random.InitState(0);
+        Run("press");
+        Assert.Equal("\"Failure!\"", Screen("message"));
+
+        Run("wait 2");
+        Assert.Same(Named("Lothar"), Game.PlayerInPosession);
+        Assert.Matches(@"Lothar \(5, 4\) facing \d+ ball", Screen("units"));
     }
 
     [Fact]
