@@ -16,10 +16,10 @@ namespace BuffaloPlayer
     public class Scene
     {
         /// <summary>Seconds of game time in a frame.</summary>
-        public const float FrameStep = 0.02f;
+        const float FrameStep = 0.02f;
 
         public readonly GameController Controller;
-        public readonly UIBehaviour UI;
+        readonly UIBehaviour ui;
         readonly Transform camera;
         readonly Transform pitch;
         readonly Dictionary<string, Button> buttons = new Dictionary<string, Button>();
@@ -41,7 +41,7 @@ namespace BuffaloPlayer
             music.Play();
             var ball = new GameObject("Ball");
             ball.SetActive(false);
-            UI = BuildCanvas(music);
+            ui = BuildCanvas(music);
             Controller = new GameObject("GameController").AddComponent<GameController>();
             Controller.PitchParent = pitchObject;
             Controller.TilePrefab = tile;
@@ -50,7 +50,7 @@ namespace BuffaloPlayer
             Controller.AwayBufflePrefab = Buffle(prefabs, "AwayBuffle");
             Controller.TheBall = ball;
             Controller.MusicSource = music;
-            Controller.UI = UI;
+            Controller.UI = ui;
             PlayerLoop.RunFrame(FrameStep);
         }
 
@@ -193,21 +193,21 @@ namespace BuffaloPlayer
         public string Show()
         {
             var screen = new StringBuilder();
-            screen.AppendLine("score: " + string.Join(", ", new[] { UI.HomeText, UI.AwayText }.Where(Shown)
+            screen.AppendLine("score: " + string.Join(", ", new[] { ui.HomeText, ui.AwayText }.Where(Shown)
                 .Select(text => Quoted(text) + " outline " + Number(text.GetComponent<Outline>().effectDistance.x))));
-            if (Shown(UI.NameText))
+            if (Shown(ui.NameText))
             {
-                var stats = new[] { UI.SpeedText, UI.PassText, UI.HoldText, UI.DribText, UI.ShootText, UI.BlockText, UI.TackText };
-                screen.AppendLine("player: " + UI.NameText.text + " " + string.Join(", ", stats.Where(Shown)
+                var stats = new[] { ui.SpeedText, ui.PassText, ui.HoldText, ui.DribText, ui.ShootText, ui.BlockText, ui.TackText };
+                screen.AppendLine("player: " + ui.NameText.text + " " + string.Join(", ", stats.Where(Shown)
                     .Select(stat => stat.gameObject.name + " " + stat.text + " " + Rating(stat.color))));
             }
-            if (Shown(UI.SuccessText))
+            if (Shown(ui.SuccessText))
             {
-                screen.AppendLine("message: " + Quoted(UI.SuccessText));
+                screen.AppendLine("message: " + Quoted(ui.SuccessText));
             }
-            if (Shown(UI.MusicText))
+            if (Shown(ui.MusicText))
             {
-                screen.AppendLine("music: " + Quoted(UI.MusicText));
+                screen.AppendLine("music: " + Quoted(ui.MusicText));
             }
             screen.AppendLine("buttons: " + string.Join(", ", buttons.Where(pair => pair.Value.gameObject.activeInHierarchy)
                 .Select(pair => pair.Key + (pair.Value.interactable ? "" : " (off)"))));
@@ -240,7 +240,7 @@ namespace BuffaloPlayer
 
         string Rating(Color color)
         {
-            return color.Equals(UI.GoodStatColor) ? "good" : color.Equals(UI.OkStatColor) ? "ok" : "bad";
+            return color.Equals(ui.GoodStatColor) ? "good" : color.Equals(ui.OkStatColor) ? "ok" : "bad";
         }
 
         static string Place(Vector3 position)

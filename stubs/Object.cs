@@ -77,8 +77,6 @@ namespace UnityEngine
             }
         }
 
-        public bool activeSelf => active;
-
         public bool activeInHierarchy => active && (transform.Parent == null || transform.Parent.gameObject.activeInHierarchy);
 
         public void SetActive(bool value)
@@ -102,7 +100,7 @@ namespace UnityEngine
             return (T)AddComponent(typeof(T));
         }
 
-        public Component AddComponent(System.Type type)
+        Component AddComponent(System.Type type)
         {
             var component = (Component)System.Activator.CreateInstance(type);
             Attach(component);
