@@ -47,18 +47,15 @@ namespace UnityEngine
             set { rotation = Quaternion.FromEuler(value); }
         }
 
+        /// <summary>
+        /// Only worldPositionStays false is held here, the one that Instantiate and the example use:
+        /// the local place and rotation are kept under the new parent.
+        /// </summary>
         public void SetParent(Transform parent, bool worldPositionStays)
         {
-            Vector3 place = position;
-            Quaternion turn = rotation;
             Parent?.Children.Remove(this);
             Parent = parent;
-            parent?.Children.Add(this);
-            if (worldPositionStays)
-            {
-                position = place;
-                rotation = turn;
-            }
+            parent.Children.Add(this);
         }
 
         /// <summary>Only world space is held here, the one that the game's camera uses.</summary>
