@@ -114,7 +114,7 @@ public class UIBehaviour : MonoBehaviour
         {
             MenuGroup.gameObject.SetActive(GLOBALS.CurrentPlayState == PlayStates.MENU);
             IngameGroup.gameObject.SetActive(HUDState);
-            SetupGroup.gameObject.SetActive(HUDState);
+            SetupGroup.gameObject.SetActive(GLOBALS.CurrentPlayState == PlayStates.SETUP);
             // The side whose turn it is gets the thicker outline, 4 against 2; every other state,
             // half time included, highlights away.
             if (GLOBALS.CurrentPlayState == PlayStates.HOMETURN)

@@ -61,6 +61,7 @@ public class JobTests
         Assert.Equal("\"Imaginary Moodrid 0\" outline 4, \"0 Sparta Mooscow\" outline 2", Screen("score"));
         Assert.Equal("\"Franco\" Speed 1 bad, Pass 2 bad, Hold 4 ok, Drib 1 bad, Shoot 1 bad, Block 4 ok, Tack 5 good", Screen("player"));
         Assert.Equal("Move, Pass (off), Shoot (off), Tackle (off), Next, Prev, End, Music", Screen("buttons"));
+        Assert.Null(GameObject.Find("SetupGroup"));
         Assert.Equal("at (6, 8, -1) turned (60, 0, 0)", Screen("camera"));
         Assert.Equal("at (0, 0, 0) turned (0, 0, 0)", Screen("pitch"));
         Assert.Matches(@"^Franco \(1, 4\) facing \d+ ring; Roberto \(4, 5\) facing \d+; Diego \(4, 2\) facing \d+ ball; "
