@@ -59,8 +59,7 @@ public class GameState
 
     private static GameState _instance = null;
     /// <summary>
-    /// Lazily created single shared instance; the public constructor still allows others, and some
-    /// methods read Instance rather than this.
+    /// Lazily created single shared instance; the public constructor still allows others.
     /// </summary>
     public static GameState Instance
     {
@@ -244,39 +243,37 @@ public class GameState
                 float dist = PathfindingHelpers.Distance(path[path.Count - 1],
                                                          new Pos2d(curr.PosX,
                                                                    curr.posZ));
-                // Writes go through Instance, so this only affects this object when it is the
-                // shared instance.
                 if (dist < 4)
                 {
-                    Instance.LastComputedSuccess += 5;
+                    LastComputedSuccess += 5;
                 }
 
                 if (dist < 3)
                 {
-                    Instance.LastComputedSuccess += 10;
+                    LastComputedSuccess += 10;
                 }
 
                 if (dist < 2)
                 {
-                    Instance.LastComputedSuccess += 15;
+                    LastComputedSuccess += 15;
                 }
 
                 if (dist <= 1)
                 {
-                    Instance.LastComputedSuccess += 25;
+                    LastComputedSuccess += 25;
                 }
             }
             else
             {
                 // An empty Bresenham path means the target is adjacent, so it gets the same +25 as
                 // the closest band; the lower bands are not added.
-                Instance.LastComputedSuccess += 25;
+                LastComputedSuccess += 25;
             }
 
             // Capped so TrySuccess sees at most 100, which always succeeds.
-            if (Instance.LastComputedSuccess > 100)
+            if (LastComputedSuccess > 100)
             {
-                Instance.LastComputedSuccess = 100;
+                LastComputedSuccess = 100;
             }
         }
         else if (CurrentPlayerState == PlayerStates.TACKLE)
@@ -453,8 +450,7 @@ public class GameState
     }
 
     /// <summary>
-    /// Returns true as soon as any player has acted, otherwise true while some player has not
-    /// moved.
+    /// Returns true once no player is left who has neither moved nor acted.
     /// </summary>
     public bool IsTurnOver()
     {
@@ -463,7 +459,7 @@ public class GameState
         {
             if (p.HasActed)
             {
-                return true;
+                continue;
             }
             else if (!p.HasMoved)
             {
@@ -471,7 +467,7 @@ public class GameState
             }
         }
 
-        return movablePlayers > 0;
+        return movablePlayers == 0;
     }
 
     public Player GetCurrentPlayer()

@@ -196,7 +196,7 @@ public class PathfindingHelpers
     {
         List<Pos2d> res = new List<Pos2d>();
 
-        List<Pos2d> viableMoves = PathfindingHelpers.GetViableMoves(GameState.Instance,
+        List<Pos2d> viableMoves = PathfindingHelpers.GetViableMoves(game,
                                                     player.PosX,
                                                     player.posZ,
                                                     player.Speed,

@@ -100,6 +100,18 @@ public class RulesTests
     }
 
     [Fact]
+    public void IsTurnOver_OnlyOnceEveryPlayerOfTheSideHasMovedOrActed()
+    {
+        state.CurrentTeam = state.HomeTeam;
+        Named("Franco").HasActed = true;
+        Assert.False(state.IsTurnOver());
+
+        Named("Roberto").HasMoved = true;
+        Named("Diego").HasMoved = true;
+        Assert.True(state.IsTurnOver());
+    }
+
+    [Fact]
     public void GetTackleTargets_NameOnlyTheOpposingBallCarrierWithinReach()
     {
         Player johan = Named("Johan");
