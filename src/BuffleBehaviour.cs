@@ -48,11 +48,11 @@ public class BuffleBehaviour : MonoBehaviour
             ActionFailed = true;
             // On a failed pass the ball flies to the blocking player instead, who takes possession
             // when it lands.
-            BallTarget = new Pos2d(GameState.Instance.BlockingPlayer.PosX,GameState.Instance.BlockingPlayer.posZ);
+            BallTarget = new Pos2d(GameState.Instance.BlockingPlayer.PosX,GameState.Instance.BlockingPlayer.PosZ);
         }
         // The ball starts at the passer's tile at height 0 and then moves at height 1 toward the
         // target.
-        GameController.Instance.ShowBall(new Pos2d(CurrentPlayer.PosX, CurrentPlayer.posZ));
+        GameController.Instance.ShowBall(new Pos2d(CurrentPlayer.PosX, CurrentPlayer.PosZ));
     }
     /// <summary>
     /// Only sets the acting and busy flags; the tackle itself is resolved on the next Update
@@ -87,9 +87,9 @@ public class BuffleBehaviour : MonoBehaviour
         else
         {
             ActionFailed = true;
-            BallTarget = new Pos2d(GameState.Instance.BlockingPlayer.PosX, GameState.Instance.BlockingPlayer.posZ);
+            BallTarget = new Pos2d(GameState.Instance.BlockingPlayer.PosX, GameState.Instance.BlockingPlayer.PosZ);
         }
-        GameController.Instance.ShowBall(new Pos2d(CurrentPlayer.PosX, CurrentPlayer.posZ));
+        GameController.Instance.ShowBall(new Pos2d(CurrentPlayer.PosX, CurrentPlayer.PosZ));
     }
     /// <summary>
     /// Completes in a single frame: there is no animation, so the frame time is not used.
@@ -202,7 +202,7 @@ public class BuffleBehaviour : MonoBehaviour
                 // Grid coordinates change only on arrival, so during a step the player's tile
                 // still shows where it started.
                 CurrentPlayer.PosX = MovePath[0].X;
-                CurrentPlayer.posZ = MovePath[0].Z;
+                CurrentPlayer.PosZ = MovePath[0].Z;
                 MovePath.RemoveAt(0);
             }
         }

@@ -97,27 +97,27 @@ public class DataLoader
         // These kickoff tiles must match the ones in GameController.ReDeploy, which restores them
         // after a goal.
         Diego.PosX = 4;
-        Diego.posZ = 2;
+        Diego.PosZ = 2;
         Diego.CurrentFacing = Facing.EAST;
 
         Roberto.PosX = 4;
-        Roberto.posZ = 5;
+        Roberto.PosZ = 5;
         Roberto.CurrentFacing = Facing.EAST;
 
         Franco.PosX = 1;
-        Franco.posZ = 4;
+        Franco.PosZ = 4;
         Franco.CurrentFacing = Facing.EAST;
 
         Johan.PosX = 7;
-        Johan.posZ = 2;
+        Johan.PosZ = 2;
         Johan.CurrentFacing = Facing.WEST;
 
         Lothar.PosX = 7;
-        Lothar.posZ = 5;
+        Lothar.PosZ = 5;
         Lothar.CurrentFacing = Facing.WEST;
 
         Paolo.PosX = 10;
-        Paolo.posZ = 3;
+        Paolo.PosZ = 3;
         Paolo.CurrentFacing = Facing.WEST;
     }
 }

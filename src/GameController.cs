@@ -64,7 +64,7 @@ public class GameController : MonoBehaviour
     {
         var prefab = (home ? HomeBufflePrefab : AwayBufflePrefab);
         var newbuff = Instantiate(prefab, PitchParent.transform);
-        newbuff.transform.position = new Vector3(player.PosX, 1, player.posZ);
+        newbuff.transform.position = new Vector3(player.PosX, 1, player.PosZ);
         var BufflerBvr = newbuff.GetComponent<BuffleBehaviour>();
         BufflerBvr.CurrentPlayer = player;
         // A player can be added only once; adding it again throws, which is why ReDeploy clears
@@ -159,19 +159,19 @@ public class GameController : MonoBehaviour
             if (Player.Name == "Franco")
             {
                 Player.PosX = 1;
-                Player.posZ = 4;
+                Player.PosZ = 4;
                 Player.CurrentFacing = Facing.EAST;
             }
             if (Player.Name == "Roberto")
             {
                 Player.PosX = 4;
-                Player.posZ = 5;
+                Player.PosZ = 5;
                 Player.CurrentFacing = Facing.EAST;
             }
             if (Player.Name == "Diego")
             {
                 Player.PosX = 4;
-                Player.posZ = 2;
+                Player.PosZ = 2;
                 Player.CurrentFacing = Facing.EAST;
                 if (homePosession)
                 {
@@ -187,13 +187,13 @@ public class GameController : MonoBehaviour
             if (Player.Name == "Paolo")
             {
                 Player.PosX = 10;
-                Player.posZ = 3;
+                Player.PosZ = 3;
                 Player.CurrentFacing = Facing.WEST;
             }
             if (Player.Name == "Lothar")
             {
                 Player.PosX = 7;
-                Player.posZ = 5;
+                Player.PosZ = 5;
                 Player.CurrentFacing = Facing.WEST;
                 if (!homePosession)
                 {
@@ -203,7 +203,7 @@ public class GameController : MonoBehaviour
             if (Player.Name == "Johan")
             {
                 Player.PosX = 7;
-                Player.posZ = 2;
+                Player.PosZ = 2;
                 Player.CurrentFacing = Facing.WEST;
             }
             DeployBuffle(Player, false);

@@ -242,7 +242,7 @@ public class GameState
             {
                 float dist = PathfindingHelpers.Distance(path[path.Count - 1],
                                                          new Pos2d(curr.PosX,
-                                                                   curr.posZ));
+                                                                   curr.PosZ));
                 if (dist < 4)
                 {
                     LastComputedSuccess += 5;
@@ -321,7 +321,7 @@ public class GameState
         {
             Player p = GetCurrentPlayer();
             GameController.Instance.ClearMarkers();
-            List<Pos2d> path = PathfindingHelpers.GetBallPath(new Pos2d(p.PosX, p.posZ),
+            List<Pos2d> path = PathfindingHelpers.GetBallPath(new Pos2d(p.PosX, p.PosZ),
                                                               tile.TilePosition);
 
             GameController.Instance.DeployPathMarkers(path);
@@ -442,7 +442,7 @@ public class GameState
 
         List<Pos2d> viableMoves = PathfindingHelpers.GetViableMoves(this,
                                                                     curr.PosX,
-                                                                    curr.posZ,
+                                                                    curr.PosZ,
                                                                     curr.Speed,
                                                                     curr.CurrentTeam.Id);
 

@@ -141,7 +141,7 @@ public class PathfindingHelpers
         {
             foreach (Player p in team.Players)
             {
-                res[p.PosX, p.posZ] = team.Id;
+                res[p.PosX, p.PosZ] = team.Id;
             }
         }
 
@@ -164,7 +164,7 @@ public class PathfindingHelpers
             {
                 foreach (Player p in team.Players)
                 {
-                    List<Pos2d> locations = GetAdjacentTiles(p.PosX, p.posZ);
+                    List<Pos2d> locations = GetAdjacentTiles(p.PosX, p.PosZ);
                     foreach (Pos2d pos in locations)
                     {
                         res[pos.X, pos.Z] = team.Id;
@@ -198,7 +198,7 @@ public class PathfindingHelpers
 
         List<Pos2d> viableMoves = PathfindingHelpers.GetViableMoves(game,
                                                     player.PosX,
-                                                    player.posZ,
+                                                    player.PosZ,
                                                     player.Speed,
                                                     player.CurrentTeam.Id);
 
@@ -219,9 +219,9 @@ public class PathfindingHelpers
             scoreMap[pos.X, pos.Z] = player.Speed - pos.Score;
         }
 
-        scoreMap[player.PosX, player.posZ] = 0;
+        scoreMap[player.PosX, player.PosZ] = 0;
 
-        BackFormPath(new Pos2d(player.PosX, player.posZ), destination, scoreMap, res);
+        BackFormPath(new Pos2d(player.PosX, player.PosZ), destination, scoreMap, res);
 
         return res;
     }
@@ -369,11 +369,11 @@ public class PathfindingHelpers
 
         foreach (Player opp in otherTeam.Players)
         {
-            if (Distance(new Pos2d(p.PosX, p.posZ), new Pos2d(opp.PosX, opp.posZ)) < 2)
+            if (Distance(new Pos2d(p.PosX, p.PosZ), new Pos2d(opp.PosX, opp.PosZ)) < 2)
             {
                 if (game.PlayerInPosession == opp)
                 {
-                    ret.Add(new Pos2d(opp.PosX, opp.posZ));
+                    ret.Add(new Pos2d(opp.PosX, opp.PosZ));
                 }
             }
         }
@@ -394,7 +394,7 @@ public class PathfindingHelpers
         {
             if (fren != p)
             {
-                ret.Add(new Pos2d(fren.PosX, fren.posZ));
+                ret.Add(new Pos2d(fren.PosX, fren.PosZ));
             }
         }
 
@@ -523,13 +523,13 @@ public class PathfindingHelpers
     {
         foreach (Player p in state.HomeTeam.Players)
         {
-            if (p.PosX == pos.X && p.posZ == pos.Z)
+            if (p.PosX == pos.X && p.PosZ == pos.Z)
                 return p;
         }
 
         foreach (Player p in state.AwayTeam.Players)
         {
-            if (p.PosX == pos.X && p.posZ == pos.Z)
+            if (p.PosX == pos.X && p.PosZ == pos.Z)
                 return p;
         }
 
@@ -543,7 +543,7 @@ public class PathfindingHelpers
     {
         foreach (Player p in state.HomeTeam.Players)
         {
-            if (Distance(new Pos2d(p.PosX, p.posZ), new Pos2d(pos.X, pos.Z)) < 2)
+            if (Distance(new Pos2d(p.PosX, p.PosZ), new Pos2d(pos.X, pos.Z)) < 2)
             {
                 return p;
             }
@@ -551,7 +551,7 @@ public class PathfindingHelpers
 
         foreach (Player p in state.AwayTeam.Players)
         {
-            if (Distance(new Pos2d(p.PosX, p.posZ), new Pos2d(pos.X, pos.Z)) < 2)
+            if (Distance(new Pos2d(p.PosX, p.PosZ), new Pos2d(pos.X, pos.Z)) < 2)
             {
                 return p;
             }

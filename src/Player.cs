@@ -15,7 +15,7 @@ public class Player
     public int Tackling;
     public int Interception;
     public int PosX;
-    public int posZ;
+    public int PosZ;
     public Team CurrentTeam = null;
     public Facing CurrentFacing = Facing.NORTH;
     public bool HasMoved = false;

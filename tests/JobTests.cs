@@ -93,11 +93,11 @@ public class JobTests
 
         Run("point 6 3", "press", "wait 0.3");
         // On the way: the first step, to (5, 2), is done.
-        Assert.Equal((5, 2), (Named("Diego").PosX, Named("Diego").posZ));
+        Assert.Equal((5, 2), (Named("Diego").PosX, Named("Diego").PosZ));
         Assert.Equal("", Screen("tiles"));
 
         Run("wait 1");
-        Assert.Equal((6, 3), (Named("Diego").PosX, Named("Diego").posZ));
+        Assert.Equal((6, 3), (Named("Diego").PosX, Named("Diego").PosZ));
         Assert.Matches(@"Diego \(6, 3\) facing \d+ ring ball", Screen("units"));
         Assert.Equal("Move (off), Pass, Shoot, Tackle (off), Next, Prev, End, Music", Screen("buttons"));
     }

@@ -78,12 +78,12 @@ public class RulesTests
         Player diego = Named("Diego");
         Choose("Diego", PlayerStates.SHOOT);
         diego.PosX = 9;
-        diego.posZ = 3;
+        diego.PosZ = 3;
         // Paolo at (10, 3) blocks: 0.3 + 5% * (5 - 4) = 35, and the last path tile is 2 away: +5 +10.
         Assert.Equal(50, state.GetSuccess(PathfindingHelpers.GetBallPath(new Pos2d(9, 3), new Pos2d(12, 3))));
 
         diego.PosX = 10;
-        diego.posZ = 4;
+        diego.PosZ = 4;
         // Open, and the last path tile is next to him: 100 + 55, capped.
         Assert.Equal(100, state.GetSuccess(PathfindingHelpers.GetBallPath(new Pos2d(10, 4), new Pos2d(12, 4))));
     }
@@ -116,21 +116,21 @@ public class RulesTests
     {
         Player johan = Named("Johan");
         johan.PosX = 5;
-        johan.posZ = 3;
+        johan.PosZ = 3;
         Assert.Equal(new[] { (4, 2) }, Tiles(PathfindingHelpers.GetTackleTargets(state, johan)));
 
         johan.PosX = 6;
-        johan.posZ = 2;
+        johan.PosZ = 2;
         Assert.Empty(PathfindingHelpers.GetTackleTargets(state, johan));
 
         // Next to Diego, but Diego is a team-mate.
         Player roberto = Named("Roberto");
-        roberto.posZ = 3;
+        roberto.PosZ = 3;
         Assert.Empty(PathfindingHelpers.GetTackleTargets(state, roberto));
 
         // Next to Diego, who no longer holds the ball.
         johan.PosX = 5;
-        johan.posZ = 3;
+        johan.PosZ = 3;
         state.SetBallToPlayer(Named("Franco"));
         Assert.Empty(PathfindingHelpers.GetTackleTargets(state, johan));
     }
