@@ -37,16 +37,15 @@ public class CameraController : MonoBehaviour
         }
         if (GameState.Instance.CurrentPlayState != PlayStates.MENU)
         {
-            // Vertical input moves along z and Horizontal along x; the names are swapped, not the
-            // axes.
-            var hAxis = Input.GetAxis("Vertical");
-            var vAxis = Input.GetAxis("Horizontal");
-            if(System.Math.Abs(hAxis) + System.Math.Abs(vAxis) > 0)
+            // Vertical input moves along z and Horizontal along x.
+            var vAxis = Input.GetAxis("Vertical");
+            var hAxis = Input.GetAxis("Horizontal");
+            if(System.Math.Abs(vAxis) + System.Math.Abs(hAxis) > 0)
             {
                 float delta = Time.deltaTime * Speed;
-                vAxis = vAxis * delta;
                 hAxis = hAxis * delta;
-                transform.Translate(vAxis, 0, hAxis, Space.World);
+                vAxis = vAxis * delta;
+                transform.Translate(hAxis, 0, vAxis, Space.World);
                 var x = transform.position.x;
                 var y = transform.position.y;
                 var z = transform.position.z;
