@@ -115,8 +115,8 @@ public class BuffleBehaviour : MonoBehaviour
             // Half a tile is added to both ends so the facing points from tile centre to tile
             // centre; the offset cancels in the difference.
             Vector3 realpos = new Vector3(PreviousPos.x + 0.5f, 1, PreviousPos.z + 0.5f);
-            Vector3 realbtargpos = new Vector3(TargetPos.x + 0.5f, 1, TargetPos.z + 0.5f);
-            Quaternion newRot = Quaternion.LookRotation(realbtargpos - realpos);
+            Vector3 realBallTargetPos = new Vector3(TargetPos.x + 0.5f, 1, TargetPos.z + 0.5f);
+            Quaternion newRot = Quaternion.LookRotation(realBallTargetPos - realpos);
             BuffleObject.transform.rotation = Quaternion.Slerp(BuffleObject.transform.rotation, newRot, turnSpeed * dt);
             ball.transform.position = Vector3.MoveTowards(ballpos, TargetPos, dt * passSpeed);
         }
@@ -161,8 +161,8 @@ public class BuffleBehaviour : MonoBehaviour
 
             Vector3 TargetPos = new Vector3(BallTarget.X, 1, BallTarget.Z);
             Vector3 realpos = new Vector3(PreviousPos.x + 0.5f, 1, PreviousPos.z + 0.5f);
-            Vector3 realbtargpos = new Vector3(TargetPos.x + 0.5f, 1, TargetPos.z + 0.5f);
-            Quaternion newRot = Quaternion.LookRotation(realbtargpos - realpos);
+            Vector3 realBallTargetPos = new Vector3(TargetPos.x + 0.5f, 1, TargetPos.z + 0.5f);
+            Quaternion newRot = Quaternion.LookRotation(realBallTargetPos - realpos);
             BuffleObject.transform.rotation = Quaternion.Slerp(BuffleObject.transform.rotation, newRot, turnSpeed * dt);
             ball.transform.position = Vector3.MoveTowards(ballpos, TargetPos, dt * passSpeed);
         }

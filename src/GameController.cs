@@ -65,12 +65,12 @@ public class GameController : MonoBehaviour
         var prefab = (home ? HomeBufflePrefab : AwayBufflePrefab);
         var newbuff = Instantiate(prefab, PitchParent.transform);
         newbuff.transform.position = new Vector3(player.PosX, 1, player.PosZ);
-        var BufflerBvr = newbuff.GetComponent<BuffleBehaviour>();
-        BufflerBvr.CurrentPlayer = player;
+        var buffleBehaviour = newbuff.GetComponent<BuffleBehaviour>();
+        buffleBehaviour.CurrentPlayer = player;
         // A player can be added only once; adding it again throws, which is why ReDeploy clears
         // the map first.
-        BufflesInPlay.Add(player, BufflerBvr);
-        return BufflerBvr;
+        BufflesInPlay.Add(player, buffleBehaviour);
+        return buffleBehaviour;
     }
     public List<TileBehaviour> DeployTiles(List<Pos2d> positions)
     {
@@ -101,10 +101,10 @@ public class GameController : MonoBehaviour
     }
     public GameObject DeployPathMarker(Pos2d pos)
     {
-        var newbuff = Instantiate(PathMarkerPrefab, PitchParent.transform);
-        newbuff.transform.position = new Vector3(pos.X, 0, pos.Z);
-        MarkersInPlay.Add(newbuff);
-        return newbuff;
+        var newmarker = Instantiate(PathMarkerPrefab, PitchParent.transform);
+        newmarker.transform.position = new Vector3(pos.X, 0, pos.Z);
+        MarkersInPlay.Add(newmarker);
+        return newmarker;
     }
     // Start is called before the first frame update
     void Start()
