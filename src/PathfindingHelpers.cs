@@ -331,8 +331,8 @@ public class PathfindingHelpers
 
         if (p.CurrentTeam == game.HomeTeam)
         {
-            ret.Add(new Pos2d(12, 3));
-            ret.Add(new Pos2d(12, 4));
+            ret.Add(new Pos2d(GameState.PITCH_LENGTH, 3));
+            ret.Add(new Pos2d(GameState.PITCH_LENGTH, 4));
         } 
         else
         {

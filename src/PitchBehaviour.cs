@@ -25,13 +25,13 @@ public class PitchBehaviour : MonoBehaviour
         if(GameState.Instance.CurrentPlayState == PlayStates.MENU)
         {
             // In the menu the pitch spins about the point (6, 0, 4) at 45 degrees per second.
-            transform.RotateAround(new Vector3(6, 0, 4), new Vector3(0, 1, 0), 45 * Time.deltaTime);
+            transform.RotateAround(new Vector3(6, 0, 4), Vector3.up, 45 * Time.deltaTime);
         }
         else
         {
             // Any other state resets the pitch to the origin at once, undoing the menu spin.
-            transform.eulerAngles = new Vector3(0, 0, 0);
-            transform.position = new Vector3(0, 0, 0);
+            transform.eulerAngles = Vector3.zero;
+            transform.position = Vector3.zero;
         }
     }
 }

@@ -18,6 +18,7 @@ namespace UnityEngine
         }
 
         public static Vector3 up => new Vector3(0, 1, 0);
+        public static Vector3 zero => new Vector3(0, 0, 0);
 
         public static Vector3 operator -(Vector3 a, Vector3 b)
         {
