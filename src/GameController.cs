@@ -214,9 +214,6 @@ public class GameController : MonoBehaviour
     void Update()
     {
         GameState GLOBALS = GameState.Instance;
-        // statechange is computed but not used.
-        var statechange = LastPlayerState != GLOBALS.CurrentPlayerState ||
-                          LastPlayState != GLOBALS.CurrentPlayState;
         LastPlayState = GLOBALS.CurrentPlayState;
         LastPlayerState = GLOBALS.CurrentPlayerState;
     }
